@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Linq.Expressions;
+
+namespace Talneren.Tools.Service
+{
+    /// <summary>
+    /// Finds the concrete classes in T's own assembly that implement T and creates one instance of
+    /// each.
+    /// </summary>
+    public class SearcherService : ISearcherService
+    {
+        public T[] GetClasses<T>()
+        {
+            List<T> listResultInstance = new List<T>();
+
+            var typesQuery = GetTypeClasses<T>();
+            foreach (var t in typesQuery)
+            {
+                TypeInfo[] interfaz = t.ImplementedInterfaces.Select(i => i.GetTypeInfo()).ToArray();
+                // Matching is by simple name only, so a same-named interface from another
+                // namespace also counts, and a generic interface matches any of its type
+                // arguments.
+                var typesItfQuery = interfaz.Where(i => i.Name == typeof(T).Name);
+                foreach (var item in typesItfQuery)
+                {
+                    // Each matched class needs a public parameterless constructor; otherwise
+                    // constructor is null and Invoke throws.
+                    var constructor = t.AsType().GetConstructor(Type.EmptyTypes);
+                    var instance = constructor.Invoke(null);
+
+                    listResultInstance.Add((T)instance);
+                }
+
+            }
+
+            T[] array = listResultInstance.ToArray();
+            return array;
+        }
+
+        private TypeInfo[] GetTypeClasses<T>()
+        {
+            TypeInfo[] typeClasses;
+            // Only T's assembly is scanned; abstract classes are dropped because they cannot be
+            // instantiated.
+            typeClasses = Assembly.GetAssembly(typeof(T)).GetTypes().Select(t => t.GetTypeInfo()).Where(t => t.IsClass && !t.IsAbstract).ToArray();
+            return typeClasses;
+        }
+
+    }
+}
