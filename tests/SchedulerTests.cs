@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 using Talneren.Scheduler;
 using Terrasoft.Core;
 using Xunit;
@@ -44,6 +45,32 @@ namespace Talneren.Tests
 
 			Assert.True(SpinWait.SpinUntil(() => job.Runs >= 2 && failing.Runs >= 2, TimeSpan.FromSeconds(10)));
 			Assert.Same(userConnection, job.UserConnection);
+		}
+
+		[Fact]
+		public void JobWithAMonthlyIntervalKeepsItsTask()
+		{
+			Exception unobserved = null;
+			EventHandler<UnobservedTaskExceptionEventArgs> handler = (sender, e) => unobserved = e.Exception.InnerException;
+			TaskScheduler.UnobservedTaskException += handler;
+			try
+			{
+				var scheduler = new Scheduler.Scheduler(new UserConnection());
+				scheduler.AddJob(new CountingJob(false), Interval.FromMinutes(60 * 24 * 30));
+
+				scheduler.Start();
+
+				Assert.False(SpinWait.SpinUntil(() =>
+				{
+					GC.Collect();
+					GC.WaitForPendingFinalizers();
+					return unobserved is ArgumentOutOfRangeException;
+				}, TimeSpan.FromSeconds(5)));
+			}
+			finally
+			{
+				TaskScheduler.UnobservedTaskException -= handler;
+			}
 		}
 
 		[Fact]

@@ -47,7 +47,9 @@ namespace Talneren.Scheduler
 				}
 				else
 				{
-					Thread.Sleep(nextRun - now);
+					// Sleep takes at most int.MaxValue milliseconds (about 24.8 days); a longer wait is
+					// slept in parts, the loop checking again after each.
+					Thread.Sleep(TimeSpan.FromMilliseconds(Math.Min((nextRun - now).TotalMilliseconds, int.MaxValue)));
 				}
 			}
 		}

@@ -20,10 +20,7 @@ namespace Talneren.Tools.Service
             foreach (var t in typesQuery)
             {
                 TypeInfo[] interfaz = t.ImplementedInterfaces.Select(i => i.GetTypeInfo()).ToArray();
-                // Matching is by simple name only, so a same-named interface from another
-                // namespace also counts, and a generic interface matches any of its type
-                // arguments.
-                var typesItfQuery = interfaz.Where(i => i.Name == typeof(T).Name);
+                var typesItfQuery = interfaz.Where(i => i.AsType() == typeof(T));
                 foreach (var item in typesItfQuery)
                 {
                     // Each matched class needs a public parameterless constructor; otherwise
