@@ -16,12 +16,12 @@ namespace Talneren.Tools.Service
         {
             List<T> listResultInstance = new List<T>();
 
-            var typesQuery = GetTypeClasses<T>();
-            foreach (var t in typesQuery)
+            var typeClasses = GetTypeClasses<T>();
+            foreach (var t in typeClasses)
             {
-                TypeInfo[] interfaz = t.ImplementedInterfaces.Select(i => i.GetTypeInfo()).ToArray();
-                var typesItfQuery = interfaz.Where(i => i.AsType() == typeof(T));
-                foreach (var item in typesItfQuery)
+                TypeInfo[] interfaces = t.ImplementedInterfaces.Select(i => i.GetTypeInfo()).ToArray();
+                var matchingInterfaces = interfaces.Where(i => i.AsType() == typeof(T));
+                foreach (var item in matchingInterfaces)
                 {
                     // Each matched class needs a public parameterless constructor; otherwise
                     // constructor is null and Invoke throws.
@@ -33,17 +33,14 @@ namespace Talneren.Tools.Service
 
             }
 
-            T[] array = listResultInstance.ToArray();
-            return array;
+            return listResultInstance.ToArray();
         }
 
         private TypeInfo[] GetTypeClasses<T>()
         {
-            TypeInfo[] typeClasses;
             // Only T's assembly is scanned; abstract classes are dropped because they cannot be
             // instantiated.
-            typeClasses = Assembly.GetAssembly(typeof(T)).GetTypes().Select(t => t.GetTypeInfo()).Where(t => t.IsClass && !t.IsAbstract).ToArray();
-            return typeClasses;
+            return Assembly.GetAssembly(typeof(T)).GetTypes().Select(t => t.GetTypeInfo()).Where(t => t.IsClass && !t.IsAbstract).ToArray();
         }
 
     }
