@@ -45,7 +45,7 @@ namespace Talneren.Loyalty.Achievements
 			
 			// New codes are grouped by pool id, so GivePromocodes gets one list per pool and the
 			// whole run is handed over in a single call.
-			var poolAchievements = new Dictionary<Guid, IList<Promocode>>();
+			var poolPromocodes = new Dictionary<Guid, IList<Promocode>>();
 			
 			foreach (var achievement in achievements)
 			{
@@ -70,12 +70,12 @@ namespace Talneren.Loyalty.Achievements
 					{
 						//Подбираем пул для начисления + проверяем ограничения на пулы (по срокам, ограничению выдачи кодов),
 						//Генерируем и приписываем код к список, чтобы 1 раз обратиться в БД
-						if (!poolAchievements.ContainsKey(level.Pool.Id))
-							poolAchievements[level.Pool.Id] = new List<Promocode>();
+						if (!poolPromocodes.ContainsKey(level.Pool.Id))
+							poolPromocodes[level.Pool.Id] = new List<Promocode>();
 						
 						// The code is only queued here and not written yet. A customer who gets a
 						// new code in this run cannot be upgraded in the same run.
-						poolAchievements[level.Pool.Id].Add(new Promocode
+						poolPromocodes[level.Pool.Id].Add(new Promocode
 						{
 							AchievementId = achievement.Id,
 							ContactId = balance.ContactId,
@@ -92,7 +92,7 @@ namespace Talneren.Loyalty.Achievements
 			}
 
 			//Начисляем промокода для
-			_rewardService.GivePromocodes(poolAchievements);
+			_rewardService.GivePromocodes(poolPromocodes);
 		}
 
 		/// <summary>
