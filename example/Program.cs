@@ -15,16 +15,16 @@ using Talneren.Tools.Service.JsonRequest;
 using Terrasoft.Core;
 using Terrasoft.Core.DB;
 
-// J1: the host asks a FLOOR function for its SQL, then the clone's.
+// The host asks a FLOOR function for its SQL, then the clone's.
 var floor = new FloorQueryFunction(new QueryColumnExpression("[Bonus].[Amount]"));
 var sql = new StringBuilder("SELECT ");
 floor.BuildSqlText(sql, new DBEngine());
-Console.WriteLine($"J1 SQL:   {sql}");
+Console.WriteLine($"FLOOR SQL:   {sql}");
 var cloneSql = new StringBuilder();
 ((FloorQueryFunction)floor.Clone()).BuildSqlText(cloneSql, new DBEngine());
-Console.WriteLine($"J1 clone: {cloneSql}");
+Console.WriteLine($"FLOOR clone: {cloneSql}");
 
-// J2, J3: one achievement with three levels, each its own pool; Dora already holds the first level's code.
+// One achievement with three levels, each its own pool; Dora already holds the first level's code.
 var levels = new[] { 100, 500, 1000 }
 	.Select(a => new Level { Amount = a, Pool = new PromocodePool { Id = Guid.NewGuid(), CodePattern = $"LEVEL{a}-" } })
 	.ToList();
@@ -35,23 +35,23 @@ loyalty.Contact("Anna", 150);
 loyalty.Contact("Carl", 50);
 loyalty.Contact("Dora", 1200, levels[0].Pool);
 var checker = new AchievementProgressChecker(loyalty, loyalty, loyalty, loyalty);
-Console.WriteLine("J2 Run():");
+Console.WriteLine("Run():");
 checker.Run();
-Console.WriteLine("J3 Run(Boris):");
+Console.WriteLine("Run(Boris):");
 checker.Run(boris);
 
-// J4: two jobs every second, one of which throws, for about three seconds.
+// Two jobs every second, one of which throws, for about three seconds.
 var scheduler = new Scheduler(new UserConnection());
 scheduler.AddJob(new PrintingJob(), Interval.FromSeconds(1));
 scheduler.AddJob(new ThrowingJob(), Interval.FromSeconds(1));
 scheduler.Start();
 Thread.Sleep(3500);
 
-// J5: every class of this program that implements IGreeter.
+// Every class of this program that implements IGreeter.
 var greeters = new SearcherService().GetClasses<IGreeter>();
-Console.WriteLine($"J5 IGreeter: {string.Join(", ", greeters.Select(g => g.GetType().Name))}");
+Console.WriteLine($"IGreeter: {string.Join(", ", greeters.Select(g => g.GetType().Name))}");
 
-// J6: POST and PATCH to a listener on this machine that answers with what it received.
+// POST and PATCH to a listener on this machine that answers with what it received.
 var freePort = new TcpListener(IPAddress.Loopback, 0);
 freePort.Start();
 var url = $"http://127.0.0.1:{((IPEndPoint)freePort.LocalEndpoint).Port}/";
@@ -72,8 +72,8 @@ var server = System.Threading.Tasks.Task.Run(async () =>
 	}
 });
 var info = new HttpRequestInfo { Url = url, Headers = { ["X-Token"] = "secret" } };
-Console.WriteLine($"J6 POST answer:  {await new JsonRequest().PostAsync("{\"amount\":1}", info)}");
-Console.WriteLine($"J6 PATCH answer: {await new JsonRequest().PatchAsync("{\"amount\":2}", info)}");
+Console.WriteLine($"POST answer:  {await new JsonRequest().PostAsync("{\"amount\":1}", info)}");
+Console.WriteLine($"PATCH answer: {await new JsonRequest().PatchAsync("{\"amount\":2}", info)}");
 await server;
 
 /// <summary>
@@ -129,14 +129,14 @@ class Loyalty : IAchievementStorage, IBonusBalanceStorage, IPromocodeStorage, IR
 
 class PrintingJob : IJob
 {
-	public void Execute(UserConnection userConnection) => Console.WriteLine($"J4 job ran at {DateTime.Now:HH:mm:ss}");
+	public void Execute(UserConnection userConnection) => Console.WriteLine($"Job ran at {DateTime.Now:HH:mm:ss}");
 }
 
 class ThrowingJob : IJob
 {
 	public void Execute(UserConnection userConnection)
 	{
-		Console.WriteLine($"J4 failing job ran at {DateTime.Now:HH:mm:ss}");
+		Console.WriteLine($"Failing job ran at {DateTime.Now:HH:mm:ss}");
 		throw new InvalidOperationException();
 	}
 }
